@@ -1,0 +1,77 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+using WindowsFormsApplication.Properties;
+using WindowsFormsApplication1;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    // Opens Main as Program does and reaches its private controls and members by name.
+    static class Ui
+    {
+        const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        public static Main Open(string language = "English", string port = "/nonexistent")
+        {
+            Settings.Default.language = language;
+            Settings.Default.altitude = "Meters";
+            Settings.Default.distance = "Meters";
+            Settings.Default.com_port = port;
+            var form = new Main();
+            form.Show();
+            Pump(100);
+            return form;
+        }
+
+        public static T Get<T>(Main form, string name)
+        {
+            return (T)typeof(Main).GetField(name, Private).GetValue(form);
+        }
+
+        public static object Call(Main form, string name, params object[] args)
+        {
+            try
+            {
+                return typeof(Main).GetMethod(name, Private).Invoke(form, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        // Raises a control's own event, as a user's click does.
+        public static void Raise(object control, string method, EventArgs args)
+        {
+            try
+            {
+                control.GetType().GetMethod(method, Private).Invoke(control, new object[] { args });
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        public static void Click(Main form, string name)
+        {
+            Raise(typeof(Main).GetField(name, Private).GetValue(form), "OnClick", EventArgs.Empty);
+        }
+
+        public static void Pump(int ms)
+        {
+            var end = DateTime.Now.AddMilliseconds(ms);
+            while (DateTime.Now < end) Application.DoEvents();
+        }
+
+        public static bool WaitFor(Func<bool> condition, int ms)
+        {
+            var end = DateTime.Now.AddMilliseconds(ms);
+            while (!condition() && DateTime.Now < end) Application.DoEvents();
+            return condition();
+        }
+    }
+}
