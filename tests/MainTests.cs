@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
@@ -136,6 +138,23 @@ namespace Tests
                     var link = Ui.Get<LinkLabel>(form, name);
                     Assert.Throws<Win32Exception>(() => Ui.Raise(link, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(link.Links[0])));
                 }
+            }
+        }
+
+        [Fact]
+        public void Online_manual_runs_the_help_viewer_with_the_Help_chm_beside_the_exe()
+        {
+            var viewer = Path.GetTempFileName();
+            File.WriteAllText(viewer, "#!/bin/sh\necho \"$1\" > " + viewer + ".url\n");
+            Process.Start("chmod", "+x " + viewer).WaitForExit();
+            Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", viewer);
+            using (var form = Ui.Open())
+            {
+                Ui.Get<ToolStripMenuItem>(form, "helpToolStripMenuItem").PerformClick();
+                Assert.True(Ui.WaitFor(() => File.Exists(viewer + ".url"), 5000));
+                Assert.Equal("file://" + Application.StartupPath + "/Help.chm", File.ReadAllText(viewer + ".url").Trim());
+                // The build puts Help.chm beside the program's exe.
+                Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Help.chm")));
             }
         }
 
