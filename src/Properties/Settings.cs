@@ -44,7 +44,7 @@ namespace WindowsFormsApplication.Properties
             set { this["timezone"] = value; }
         }
 
-        // The serial port of the USB radio dongle.
+        // The serial port of the USB radio dongle; by default the one that stubs/dongle.sh makes.
         [UserScopedSetting]
         [DefaultSettingValue("/tmp/ns-dongle")]
         public string com_port
