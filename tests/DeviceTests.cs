@@ -135,15 +135,22 @@ namespace Tests
             });
         }
 
+        // Opens Main on a bare socat pair and stops its connection loop once the port is open.
+        static Main OpenOnPair(Dongle pair)
+        {
+            var form = Ui.Open("English", pair.Port);
+            Assert.True(Ui.WaitFor(() => Ui.Get<Label>(form, "labelUSB_connectivity").Text == "Connected", 5000));
+            Ui.Call(form, "Stop_Timer2");
+            return form;
+        }
+
         [Fact]
         public void Read_request_gives_zeros_and_no_tries_left_without_a_reply_or_with_a_wrong_CRC()
         {
             using (var pair = new Dongle(withDevice: false))
-            using (var form = Ui.Open("English", pair.Port))
+            using (var form = OpenOnPair(pair))
             {
                 // The port opens but nothing answers: the dongle shows Connected, the device not.
-                Assert.True(Ui.WaitFor(() => Ui.Get<Label>(form, "labelUSB_connectivity").Text == "Connected", 5000));
-                Ui.Call(form, "Stop_Timer2");
                 Assert.Equal("Disconnected", Ui.Get<Label>(form, "Device_upgrade_label4").Text);
                 Assert.Equal(new byte[16], (byte[])Ui.Call(form, "Send_Read_Memory_Adress", 0x20, 16, 100));
                 Assert.Equal(0, Ui.Get<int>(form, "Rx_Retry"));
@@ -153,11 +160,9 @@ namespace Tests
                 Assert.Equal(0, Ui.Get<int>(form, "Rx_Retry"));
             }
             using (var pair = new Dongle(withDevice: false))
-            using (var form = Ui.Open("English", pair.Port))
+            using (var form = OpenOnPair(pair))
             {
                 // The same reply with its good CRC is taken.
-                Assert.True(Ui.WaitFor(() => Ui.Get<Label>(form, "labelUSB_connectivity").Text == "Connected", 5000));
-                Ui.Call(form, "Stop_Timer2");
                 Answer(pair.Port + ".device", Reply(form, new byte[] { 0xAA, 0xBB, 0xCC, 0xDD }, true));
                 Assert.Equal(new byte[] { 0xAA, 0xBB, 0xCC, 0xDD }, (byte[])Ui.Call(form, "Send_Read_Memory_Adress", 0x20, 4, 100));
                 Assert.True(Ui.Get<int>(form, "Rx_Retry") > 0);

@@ -31,11 +31,12 @@ namespace Tests
             return (T)typeof(Main).GetField(name, Private).GetValue(form);
         }
 
-        public static object Call(Main form, string name, params object[] args)
+        // Calls a private method and throws what it throws.
+        static object Invoke(object target, string method, object[] args)
         {
             try
             {
-                return typeof(Main).GetMethod(name, Private).Invoke(form, args);
+                return target.GetType().GetMethod(method, Private).Invoke(target, args);
             }
             catch (TargetInvocationException e)
             {
@@ -43,17 +44,15 @@ namespace Tests
             }
         }
 
+        public static object Call(Main form, string name, params object[] args)
+        {
+            return Invoke(form, name, args);
+        }
+
         // Raises a control's own event, as a user's click does.
         public static void Raise(object control, string method, EventArgs args)
         {
-            try
-            {
-                control.GetType().GetMethod(method, Private).Invoke(control, new object[] { args });
-            }
-            catch (TargetInvocationException e)
-            {
-                throw e.InnerException;
-            }
+            Invoke(control, method, new object[] { args });
         }
 
         public static void Click(Main form, string name)
