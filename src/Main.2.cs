@@ -318,10 +318,9 @@ namespace WindowsFormsApplication1
                 helpToolStripMenuItem.Size = new System.Drawing.Size(EEPROM_ADD_MAG_GPS_HEADING, CCxxx0_MCSM2);
                 helpToolStripMenuItem.Text = "Mode d'emploi";
                 labelTIMactivateSLD.Text = "SLD affiché sur démarrage chrono";
-                // The index is saved after this Text assignment, so the selection restored below
-                // is whatever this assignment leaves in effect, not the one before it.
-                comboBoxlabelTIMactivateSLD.Text = "Désactivé";
+                // The index is saved before this Text assignment, which can change the selection.
                 int comboBoxlabelTIMactivateSLD_SaveSelection = comboBoxlabelTIMactivateSLD.SelectedIndex;
+                comboBoxlabelTIMactivateSLD.Text = "Désactivé";
                 toolTip1.SetToolTip(labelTIMactivateSLD, "Permet d'activer ou de désactiver l'affichage de la distance à la ligne lorsque le chrono est enclenché");
                 comboBoxlabelTIMactivateSLD.Items.Clear();
                 string[] Bg2 = { "Désactivé", "Activé" };
@@ -603,9 +602,9 @@ namespace WindowsFormsApplication1
                 helpToolStripMenuItem.Size = new System.Drawing.Size(EEPROM_ADD_MAG_GPS_HEADING, CCxxx0_MCSM2);
                 helpToolStripMenuItem.Text = "Online manual";
                 labelTIMactivateSLD.Text = "SLD displayed on Timer activation";
-                comboBoxlabelTIMactivateSLD.Text = "Disabled";
-                // Saved after the Text assignment just above, as in the French branch.
+                // Saved before the Text assignment just below, as in the French branch.
                 int comboBoxlabelTIMactivateSLD_SaveSelection = comboBoxlabelTIMactivateSLD.SelectedIndex;
+                comboBoxlabelTIMactivateSLD.Text = "Disabled";
                 toolTip1.SetToolTip(labelTIMactivateSLD, "Allow to enable or disable the automatic display of the start line distance function when the timer is started");
                 comboBoxlabelTIMactivateSLD.Items.Clear();
                 string[] Bg2 = { "Disabled", "Enabled" };
