@@ -1,14 +1,6 @@
 namespace WindowsFormsApplication1 {
-    using AsyncOperation = System.Threading.Tasks.Task;
-
     using System;
-    using System.Net.NetworkInformation;
-    using System.Drawing.Drawing2D;
     using System.Windows.Forms;
-    using System.Threading.Tasks;
-
-    using WindowsFormsApplication1;
-
 
     /// <summary>
     /// Main class for the application
