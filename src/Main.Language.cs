@@ -211,8 +211,8 @@ namespace WindowsFormsApplication1
                 comboBoxBarGraph.Items.Clear();
                 labelBarGraph.Text = "Résolution du Bargraphe central";
                 // Index 0 is OFF; every other index equals its resolution in degrees.
-                string[] Speed_BarGraph = { "OFF", "1 degré", "2 degrés", "3 degrés", "4 degrés", "5 degrés" };
-                comboBoxBarGraph.Items.AddRange(Speed_BarGraph);
+                string[] BarGraph_item = { "OFF", "1 degré", "2 degrés", "3 degrés", "4 degrés", "5 degrés" };
+                comboBoxBarGraph.Items.AddRange(BarGraph_item);
                 comboBoxBarGraph.SelectedIndex = comboBoxBarGraph_SaveSelection;
                 toolTip1.SetToolTip(labelBarGraph, "Sélection de la résolution pour chaque brique affichée dans le bargraphe central");
                 toolTip1.SetToolTip(comboBoxBarGraph, "Sélection de la résolution pour chaque brique affichée dans le bargraphe central");
@@ -290,8 +290,8 @@ namespace WindowsFormsApplication1
                 comboBoxLoggerGPScondition.Items.Clear();
                 // The three options go in a fixed order (off, always on, at the end of the
                 // countdown), which must match the English list.
-                string[] Back1 = { "Pas d'enregistrement", "Enregistrement trace GPS toujours active", "Enregistrement trace GPS sur fin du compte à rebours" };
-                comboBoxLoggerGPScondition.Items.AddRange(Back1);
+                string[] LoggerGPScondition_item = { "Pas d'enregistrement", "Enregistrement trace GPS toujours active", "Enregistrement trace GPS sur fin du compte à rebours" };
+                comboBoxLoggerGPScondition.Items.AddRange(LoggerGPScondition_item);
                 comboBoxLoggerGPScondition.SelectedIndex = comboBoxLoggerGPScondition_SaveSelection;
                 toolTip1.SetToolTip(comboBoxLoggerGPScondition, "Permet de définir si la trace GPS est désactivée, commence automatiquement à la mise en route du produit ou bien lorsque le compte à rebours passe par 0:00 (la couverture satellite doit être suffisante)");
 
@@ -323,8 +323,8 @@ namespace WindowsFormsApplication1
                 comboBoxlabelTIMactivateSLD.Text = "Désactivé";
                 toolTip1.SetToolTip(labelTIMactivateSLD, "Permet d'activer ou de désactiver l'affichage de la distance à la ligne lorsque le chrono est enclenché");
                 comboBoxlabelTIMactivateSLD.Items.Clear();
-                string[] Bg2 = { "Désactivé", "Activé" };
-                comboBoxlabelTIMactivateSLD.Items.AddRange(Bg2);
+                string[] TIMactivateSLD_item = { "Désactivé", "Activé" };
+                comboBoxlabelTIMactivateSLD.Items.AddRange(TIMactivateSLD_item);
                 comboBoxlabelTIMactivateSLD.SelectedIndex = comboBoxlabelTIMactivateSLD_SaveSelection;
 
                 // Group box titles differ in wording between the languages. For example, the
@@ -501,8 +501,8 @@ namespace WindowsFormsApplication1
                 comboBoxBarGraph.Items.Clear();
                 labelBarGraph.Text = "Bargraph resolution";
                 toolTip1.SetToolTip(comboBoxBarGraph, "Selection of the resolution for each brick displayed in the cantral bargraph");
-                string[] Speed_BarGraph = { "OFF", "1 degree", "2 degrees", "3 degrees", "4 degrees", "5 degrees" };
-                comboBoxBarGraph.Items.AddRange(Speed_BarGraph);
+                string[] BarGraph_item = { "OFF", "1 degree", "2 degrees", "3 degrees", "4 degrees", "5 degrees" };
+                comboBoxBarGraph.Items.AddRange(BarGraph_item);
                 comboBoxBarGraph.SelectedIndex = comboBoxBarGraph_SaveSelection;
                 toolTip1.SetToolTip(labelBarGraph, "Resolution of each segment of the bar graph");
                 toolTip1.SetToolTip(comboBoxBarGraph, "Resolution of each segment of the bar graph");
@@ -575,8 +575,8 @@ namespace WindowsFormsApplication1
 
                 int comboBoxLoggerGPScondition_SaveSelection = comboBoxLoggerGPScondition.SelectedIndex;
                 comboBoxLoggerGPScondition.Items.Clear();
-                string[] Back1 = { "No record", "GPS trace record always ON", "GPS trace record at end of timer down" };
-                comboBoxLoggerGPScondition.Items.AddRange(Back1);
+                string[] LoggerGPScondition_item = { "No record", "GPS trace record always ON", "GPS trace record at end of timer down" };
+                comboBoxLoggerGPScondition.Items.AddRange(LoggerGPScondition_item);
                 comboBoxLoggerGPScondition.SelectedIndex = comboBoxLoggerGPScondition_SaveSelection;
                 toolTip1.SetToolTip(comboBoxLoggerGPScondition, "Define if the GPS log is disabled, starts when the NS-START Pocket V2 is powered or when the NS-START Pocket V2 timer starts up-counting (the satellite coverage must be good enough)");
 
@@ -607,8 +607,8 @@ namespace WindowsFormsApplication1
                 comboBoxlabelTIMactivateSLD.Text = "Disabled";
                 toolTip1.SetToolTip(labelTIMactivateSLD, "Allow to enable or disable the automatic display of the start line distance function when the timer is started");
                 comboBoxlabelTIMactivateSLD.Items.Clear();
-                string[] Bg2 = { "Disabled", "Enabled" };
-                comboBoxlabelTIMactivateSLD.Items.AddRange(Bg2);
+                string[] TIMactivateSLD_item = { "Disabled", "Enabled" };
+                comboBoxlabelTIMactivateSLD.Items.AddRange(TIMactivateSLD_item);
                 comboBoxlabelTIMactivateSLD.SelectedIndex = comboBoxlabelTIMactivateSLD_SaveSelection;
                 
                 
