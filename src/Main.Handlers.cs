@@ -168,18 +168,18 @@ namespace WindowsFormsApplication1
             send_request[CCxxx0_CHANNR] = CC2500_NS360RC_DEVICE_ADDRESS;
             send_request[CCxxx0_FSCTRL1] = (Byte)(NS360RC_CRC_CHECK_RQ);
 
-            // Two 24-bit values are packed big-endian into three bytes each after the command
-            // byte; freq_rf 0x020000 gives 0x02, 0x00, 0x00.
-            int freq_rf = 0x020000;
-            int md_con_4 = 0x023000;
+            // The start and end addresses of the range to check are packed big-endian into three
+            // bytes each after the command byte; 0x020000 gives 0x02, 0x00, 0x00.
+            int crc_start_address = 0x020000;
+            int crc_end_address = 0x023000;
 
-            send_request[CCxxx0_FSCTRL0] = (Byte)(freq_rf >> 16);
-            send_request[CCxxx0_FREQ2] = (Byte)(freq_rf >> 8);
-            send_request[CCxxx0_FREQ1] = (Byte)(freq_rf);
+            send_request[CCxxx0_FSCTRL0] = (Byte)(crc_start_address >> 16);
+            send_request[CCxxx0_FREQ2] = (Byte)(crc_start_address >> 8);
+            send_request[CCxxx0_FREQ1] = (Byte)(crc_start_address);
 
-            send_request[CCxxx0_FREQ0] = (Byte)(md_con_4 >> 16);
-            send_request[16] = (Byte)(md_con_4 >> 8);
-            send_request[17] = (Byte)(md_con_4);
+            send_request[CCxxx0_FREQ0] = (Byte)(crc_end_address >> 16);
+            send_request[16] = (Byte)(crc_end_address >> 8);
+            send_request[17] = (Byte)(crc_end_address);
             UInt16 CRC16;
             CRC16 = 0xFFFF;
             // The CRC starts from 0xFFFF and covers bytes 9 through index CCxxx0_MDMCFG3, so every
