@@ -34,7 +34,6 @@ namespace WindowsFormsApplication1
         private const int EEPROM_ADD_SERIAL_NUMBER = 0x000010;
         private const int EEPROM_ADD_DATE_USE_LAST_TIME_START = 0x000020;
         private const int EEPROM_ADD_MAG_GPS_HEADING = 0x0000A0;
-        private const int FLASH_DATA_WP_START_ADDR = 0x001000;
         private const int FLASH_ACC_EVENT_SYSTEM_START_ADDR = 0x03E000;
 
         public enum USB_COMMUNICATION_STATE_MACHINE { DISCONNECTED, CONNECTED }

@@ -308,7 +308,7 @@ namespace WindowsFormsApplication1
                 if (textBoxHW_ID.Visible == true){ textBoxHW_ID.Visible = false; return; }
 
                 textBoxHW_ID.Visible = true;
-                byte[] Received_serial_num = new byte[100];
+                byte[] Received_data;
                 // Timer2 is stopped during the direct memory reads and must be restarted on every
                 // return path below.
                 Stop_Timer2();
@@ -319,26 +319,26 @@ namespace WindowsFormsApplication1
                 // The 16-byte record holds hour, minute and second in bytes 0-2, day, month and a
                 // little-endian year in bytes 4-7, and a second time and date in bytes 8-15 in the
                 // same layout; bytes 3 and 11 are skipped.
-                Received_serial_num = Send_Read_Memory_Adress(EEPROM_ADD_DATE_USE_LAST_TIME_START, 16, 400);
+                Received_data = Send_Read_Memory_Adress(EEPROM_ADD_DATE_USE_LAST_TIME_START, 16, 400);
                 int h, m, s, y, M, d;
                 int th, tm, fr;
                 int tf, tff, tt;
-                h = Received_serial_num[0];
-                m = Received_serial_num[1];
-                s = Received_serial_num[2];
+                h = Received_data[0];
+                m = Received_data[1];
+                s = Received_data[2];
 
                 // Year is little-endian: bytes 0xE3, 0x07 give 0x07E3 = 2019.
-                y = Received_serial_num[7] << 8 | Received_serial_num[6];
-                M = Received_serial_num[5];
-                d = Received_serial_num[4];
+                y = Received_data[7] << 8 | Received_data[6];
+                M = Received_data[5];
+                d = Received_data[4];
 
-                th = Received_serial_num[8];
-                tm = Received_serial_num[9];
-                fr = Received_serial_num[10];
+                th = Received_data[8];
+                tm = Received_data[9];
+                fr = Received_data[10];
 
-                tf = Received_serial_num[15] << 8 | Received_serial_num[14];
-                tff = Received_serial_num[13];
-                tt = Received_serial_num[12];
+                tf = Received_data[15] << 8 | Received_data[14];
+                tff = Received_data[13];
+                tt = Received_data[12];
 
                 // Rx_Retry of zero means the read got no reply, so the decoded values are
                 // discarded.
@@ -356,19 +356,19 @@ namespace WindowsFormsApplication1
 
                 // Reads ten 8-byte event records: day, month, little-endian year, then hour,
                 // minute, second, with the last byte unused.
-                Received_serial_num = Send_Read_Memory_Adress(FLASH_ACC_EVENT_SYSTEM_START_ADDR, 8 * 10, 400);
+                Received_data = Send_Read_Memory_Adress(FLASH_ACC_EVENT_SYSTEM_START_ADDR, 8 * 10, 400);
 
                 Start_Timer2(); //always has to be restarted before returning !
                 if (Rx_Retry == 0) return;
                 for(int i = 0; i < 10; i ++)
                 {
-                    h = Received_serial_num[4 + 8 * i];
-                    m = Received_serial_num[5 + 8 * i];
-                    s = Received_serial_num[6 + 8 * i];
+                    h = Received_data[4 + 8 * i];
+                    m = Received_data[5 + 8 * i];
+                    s = Received_data[6 + 8 * i];
 
-                    y = Received_serial_num[3 + 8 * i] << 8 | Received_serial_num[2 + 8 * i];
-                    M = Received_serial_num[1 + 8 * i];
-                    d = Received_serial_num[0 + 8 * i];
+                    y = Received_data[3 + 8 * i] << 8 | Received_data[2 + 8 * i];
+                    M = Received_data[1 + 8 * i];
+                    d = Received_data[0 + 8 * i];
 
                     textBoxHW_ID.Text += d + "/" + M + "/" + y + " - " + s + "/" + m + "/" + h + "\r\n";
                 }
@@ -440,17 +440,16 @@ namespace WindowsFormsApplication1
 
                 #endregion
 
-                byte[] Received_serial_num = new byte[FLASH_DATA_WP_START_ADDR];
-                byte[] serial_num_Tx = new byte[200];
+                byte[] Received_data;
 
-                Received_serial_num = Send_Read_Memory_Adress(mem_adress, number_data_to_read, 400);
+                Received_data = Send_Read_Memory_Adress(mem_adress, number_data_to_read, 400);
 
                 // Returns null when the device did not answer, and also when not connected.
                 if (Rx_Retry == 0) return null;
 
                 NSCOMport_DiscardInBuffer();
                 // Bytes become a continuous hex string, for example 0x1A, 0x2B gives "1A2B".
-                return BitConverter.ToString(Received_serial_num).Replace("-", "");
+                return BitConverter.ToString(Received_data).Replace("-", "");
             }
             return null;
         }
