@@ -7,20 +7,6 @@ namespace WindowsFormsApplication1
 {
     public partial class Main : Form
     {
-        // CC2500 radio register addresses, used by the request frames as plain numbers.
-        private const int CCxxx0_CHANNR = 0x0A;
-        private const int CCxxx0_FSCTRL1 = 0x0B;
-        private const int CCxxx0_FSCTRL0 = 0x0C;
-        private const int CCxxx0_FREQ2 = 0x0D;
-        private const int CCxxx0_FREQ1 = 0x0E;
-        private const int CCxxx0_FREQ0 = 0x0F;
-        private const int CCxxx0_MDMCFG3 = 0x11;
-        private const int CCxxx0_MDMCFG1 = 0x13;
-        private const int CCxxx0_MDMCFG0 = 0x14;
-        private const int CCxxx0_MCSM2 = 0x16;
-        private const int CCxxx0_WOREVT1 = 0x1E;
-        private const int CCxxx0_TEST1 = 0x2D;
-
         // Radio addresses of the device and of the NS360RC.
         private const byte CC2500_NS_DEVICE_ADDRESS = 0x01;
         private const byte CC2500_NS360RC_DEVICE_ADDRESS = 0x02;
@@ -33,7 +19,6 @@ namespace WindowsFormsApplication1
         // Device memory addresses.
         private const int EEPROM_ADD_SERIAL_NUMBER = 0x000010;
         private const int EEPROM_ADD_DATE_USE_LAST_TIME_START = 0x000020;
-        private const int EEPROM_ADD_MAG_GPS_HEADING = 0x0000A0;
         private const int FLASH_ACC_EVENT_SYSTEM_START_ADDR = 0x03E000;
 
         public enum USB_COMMUNICATION_STATE_MACHINE { DISCONNECTED, CONNECTED }

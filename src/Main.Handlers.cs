@@ -147,13 +147,13 @@ namespace WindowsFormsApplication1
         {
             int NS360RC_Command_Parameter_size = 0;
             int Payload_Size = (NS360RC_Command_Parameter_size);
-            byte[] send_request = new byte[CCxxx0_MDMCFG0];
+            byte[] send_request = new byte[20];
             // Frame layout as built here: byte 0 is a start marker, bytes 1-2 the total frame
             // length (high, low), bytes 3-4 the payload size, then fixed header bytes up to index
             // 9.
             send_request[0] = 0x26;
-            send_request[1] = (Byte)(CCxxx0_MDMCFG0 / 0x100);
-            send_request[2] = (Byte)(CCxxx0_MDMCFG0);
+            send_request[1] = 20 / 0x100;
+            send_request[2] = 20;
             send_request[3] = (Byte)(Payload_Size / 0x100);
             send_request[4] = (Byte)(Payload_Size);
 
@@ -165,26 +165,26 @@ namespace WindowsFormsApplication1
             send_request[9] = 0x0A;
 
 
-            send_request[CCxxx0_CHANNR] = CC2500_NS360RC_DEVICE_ADDRESS;
-            send_request[CCxxx0_FSCTRL1] = (Byte)(NS360RC_CRC_CHECK_RQ);
+            send_request[10] = CC2500_NS360RC_DEVICE_ADDRESS;
+            send_request[11] = NS360RC_CRC_CHECK_RQ;
 
             // The start and end addresses of the range to check are packed big-endian into three
             // bytes each after the command byte; 0x020000 gives 0x02, 0x00, 0x00.
             int crc_start_address = 0x020000;
             int crc_end_address = 0x023000;
 
-            send_request[CCxxx0_FSCTRL0] = (Byte)(crc_start_address >> 16);
-            send_request[CCxxx0_FREQ2] = (Byte)(crc_start_address >> 8);
-            send_request[CCxxx0_FREQ1] = (Byte)(crc_start_address);
+            send_request[12] = (Byte)(crc_start_address >> 16);
+            send_request[13] = (Byte)(crc_start_address >> 8);
+            send_request[14] = (Byte)(crc_start_address);
 
-            send_request[CCxxx0_FREQ0] = (Byte)(crc_end_address >> 16);
+            send_request[15] = (Byte)(crc_end_address >> 16);
             send_request[16] = (Byte)(crc_end_address >> 8);
             send_request[17] = (Byte)(crc_end_address);
             UInt16 CRC16;
             CRC16 = 0xFFFF;
-            // The CRC starts from 0xFFFF and covers bytes 9 through index CCxxx0_MDMCFG3, so every
-            // byte written between them must be set before this loop runs.
-            for (Byte i = (Byte)9; i <= (Byte)CCxxx0_MDMCFG3; i++)
+            // The CRC starts from 0xFFFF and covers bytes 9 through 17, so every byte written
+            // between them must be set before this loop runs.
+            for (Byte i = 9; i <= 17; i++)
             {
                 CRC16 = culCalcCRC(send_request[i], CRC16);
             }
@@ -196,18 +196,18 @@ namespace WindowsFormsApplication1
             NSCOMport_DiscardInBuffer();
             NSCOMport_DiscardOutBuffer();
 
-            COM_Port_Send(send_request, CCxxx0_MDMCFG0);
+            COM_Port_Send(send_request, 20);
         }
         private void flag_upgrade_button(object sender, EventArgs e)
         {
             int NS360RC_Command_Parameter_size = 0;
             int Payload_Size = (NS360RC_Command_Parameter_size);
-            // The frame length CCxxx0_FREQ1 is both the array size and the value sent in bytes
-            // 1-2; changing one without the other breaks the frame.
-            byte[] send_request = new byte[CCxxx0_FREQ1]; //0x0E
+            // The frame length 14 is both the array size and the value sent in bytes 1-2;
+            // changing one without the other breaks the frame.
+            byte[] send_request = new byte[14];
             send_request[0] = 0x26;
-            send_request[1] = (Byte)(CCxxx0_FREQ1 / 0x100);
-            send_request[2] = (Byte)(CCxxx0_FREQ1);
+            send_request[1] = 14 / 0x100;
+            send_request[2] = 14;
             send_request[3] = (Byte)(Payload_Size / 0x100);
             send_request[4] = (Byte)(Payload_Size);
 
@@ -218,21 +218,21 @@ namespace WindowsFormsApplication1
             send_request[8] = (Byte)(0x7F);
             send_request[9] = 4;
 
-            send_request[CCxxx0_CHANNR] = CC2500_NS360RC_DEVICE_ADDRESS;
-            send_request[CCxxx0_FSCTRL1] = (Byte)(NS360RC_ERASE_FIRMWARE_UPDATE_FLAG_RQ);
+            send_request[10] = CC2500_NS360RC_DEVICE_ADDRESS;
+            send_request[11] = NS360RC_ERASE_FIRMWARE_UPDATE_FLAG_RQ;
 
             UInt16 CRC16;
             CRC16 = 0xFFFF;
-            // With no parameters the CRC covers only bytes 9 up to the command byte at
-            // CCxxx0_FSCTRL1, and its two bytes fill the next two slots.
-            for (Byte i = (Byte)9; i <= (Byte)CCxxx0_FSCTRL1; i++)
+            // With no parameters the CRC covers only bytes 9 up to the command byte at 11, and
+            // its two bytes fill the next two slots.
+            for (Byte i = 9; i <= 11; i++)
             {
                 CRC16 = culCalcCRC(send_request[i], CRC16);
             }
-            send_request[CCxxx0_FSCTRL0] = (Byte)(CRC16 >> 8);
-            send_request[CCxxx0_FREQ2] = (Byte)(CRC16);
+            send_request[12] = (Byte)(CRC16 >> 8);
+            send_request[13] = (Byte)(CRC16);
 
-            COM_Port_Send(send_request, CCxxx0_FREQ1);
+            COM_Port_Send(send_request, 14);
         }
 
         private void linkclicked(object sender, LinkLabelLinkClickedEventArgs e)
@@ -394,8 +394,8 @@ namespace WindowsFormsApplication1
 
                 // Frame length here is 19 bytes: header, address, command, a 24-bit memory
                 // address, a 16-bit read count, then the two CRC bytes at 17 and 18.
-                int NS360RC_Command_Size; //CCxxx0_MDMCFG1 = 19;  = 0x13
-                NS360RC_Command_Size = CCxxx0_MDMCFG1;
+                int NS360RC_Command_Size;
+                NS360RC_Command_Size = 19;
 
                 byte[] send_request = new byte[NS360RC_Command_Size];
                 send_request[0] = 0x26;
@@ -411,16 +411,16 @@ namespace WindowsFormsApplication1
                 send_request[8] = (Byte)(0x7F);
                 send_request[9] = (Byte)(9);
 
-                send_request[CCxxx0_CHANNR] = CC2500_NS_DEVICE_ADDRESS;
-                send_request[CCxxx0_FSCTRL1] = (Byte)(READ_MEMORY_ADRESS_FROM);
+                send_request[10] = CC2500_NS_DEVICE_ADDRESS;
+                send_request[11] = READ_MEMORY_ADRESS_FROM;
 
-                send_request[CCxxx0_FSCTRL0] = (Byte)(mem_adress >> 16);
-                send_request[CCxxx0_FREQ2] = (Byte)(mem_adress >> 8);
-                send_request[CCxxx0_FREQ1] = (Byte)(mem_adress);
+                send_request[12] = (Byte)(mem_adress >> 16);
+                send_request[13] = (Byte)(mem_adress >> 8);
+                send_request[14] = (Byte)(mem_adress);
 
                 // The read count is sent big-endian in two bytes, so values above 65535 are
                 // truncated.
-                send_request[CCxxx0_FREQ0] = (Byte)(number_data_to_read / 0x100);
+                send_request[15] = (Byte)(number_data_to_read / 0x100);
                 send_request[16] = (Byte)(number_data_to_read % 0x100);
 
                 UInt16 CRC16;
@@ -429,7 +429,7 @@ namespace WindowsFormsApplication1
                 {
                     CRC16 = culCalcCRC(send_request[i], CRC16);
                 }
-                send_request[CCxxx0_MDMCFG3] = (Byte)(CRC16 >> 8);
+                send_request[17] = (Byte)(CRC16 >> 8);
                 send_request[18] = (Byte)(CRC16);
                 // The receive flag is cleared before sending so an earlier reply cannot be taken
                 // as this one's answer.

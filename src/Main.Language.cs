@@ -115,10 +115,10 @@ namespace WindowsFormsApplication1
                 int comboBoxMagVar_SaveSelection = comboBoxMagVar.SelectedIndex;
                 comboBoxMagVar.Items.Clear();
                 labelMAGVAR.Text = "Déclinaison magnétique";
-                // For N = CCxxx0_TEST1 this builds N West entries, then "0", then N East entries,
-                // 2N+1 items in all, with "0 degré" at index N. For example, N = 3 gives West 3,
+                // For N = 45 this builds N West entries, then "0", then N East entries, 2N+1
+                // items in all, with "0 degré" at index N. For example, N = 3 gives West 3,
                 // 2, 1, 0, East 1, 2, 3, with 0 at index 3.
-                for (int i = CCxxx0_TEST1; i > 1; i--)
+                for (int i = 45; i > 1; i--)
                 {
                     comboBoxMagVar.Items.Add(i + " degrés Ouest");
                 }
@@ -127,7 +127,7 @@ namespace WindowsFormsApplication1
                 comboBoxMagVar.Items.Add("1 degré Ouest");
                 comboBoxMagVar.Items.Add("0 degré");
                 comboBoxMagVar.Items.Add("1 degré Est");
-                for (int i = 2; i <= CCxxx0_TEST1; i++)
+                for (int i = 2; i <= 45; i++)
                 {
                     comboBoxMagVar.Items.Add(i + " degrés Est");
                 }
@@ -276,9 +276,8 @@ namespace WindowsFormsApplication1
                 int comboBoxLoggerGPS_SaveSelection = comboBoxLoggerGPS.SelectedIndex;
                 comboBoxLoggerGPS.Items.Clear();
                 labelLoggerGPS.Text = "Trace GPS : temps entre chaque point et déclenchement";
-                // Builds one entry per second, from 1 up to CCxxx0_WOREVT1, so index k means k+1
-                // seconds.
-                for (int i = 1; i <= CCxxx0_WOREVT1; i++)
+                // Builds one entry per second, from 1 up to 30, so index k means k+1 seconds.
+                for (int i = 1; i <= 30; i++)
                 {
                     comboBoxLoggerGPS.Items.Add(i + " sec");
                 }
@@ -314,8 +313,8 @@ namespace WindowsFormsApplication1
                 toolTip1.SetToolTip(labelMAGGPS_Head, "Permet de choisir si l'affichage du cap se base sur le cap magnétique ou le cap GPS");
                 toolTip1.SetToolTip(comboBoxMAGGPS_Head, "Permet de choisir si l'affichage du cap se base sur le cap magnétique ou le cap GPS");
 
-                // The same size constants are applied in both branches.
-                helpToolStripMenuItem.Size = new System.Drawing.Size(EEPROM_ADD_MAG_GPS_HEADING, CCxxx0_MCSM2);
+                // The same size is applied in both branches.
+                helpToolStripMenuItem.Size = new System.Drawing.Size(160, 22);
                 helpToolStripMenuItem.Text = "Mode d'emploi";
                 labelTIMactivateSLD.Text = "SLD affiché sur démarrage chrono";
                 // The index is saved before this Text assignment, which can change the selection.
@@ -422,9 +421,9 @@ namespace WindowsFormsApplication1
                 labelMAGVAR.Text = "Magnetic variation";
                 // Same layout as the French list: N West entries, then 0, then N East entries,
                 // 2N+1 items, with 0 at index N.
-                for (int i = CCxxx0_TEST1; i > 1; i--) { comboBoxMagVar.Items.Add("West " + i + " degrees"); }
+                for (int i = 45; i > 1; i--) { comboBoxMagVar.Items.Add("West " + i + " degrees"); }
                 comboBoxMagVar.Items.Add("West 1 degree"); comboBoxMagVar.Items.Add("0 degree"); comboBoxMagVar.Items.Add("East 1 degree");
-                for (int i = 2; i <= CCxxx0_TEST1; i++) { comboBoxMagVar.Items.Add("East " + i + " degrees"); }
+                for (int i = 2; i <= 45; i++) { comboBoxMagVar.Items.Add("East " + i + " degrees"); }
                 comboBoxMagVar.SelectedIndex = comboBoxMagVar_SaveSelection;
                 toolTip1.SetToolTip(labelMAGVAR, "The magnetic variation varies with respect to the geographic position; the NS-START Pocket V2 can be adjusted according to your specific location");
                 toolTip1.SetToolTip(comboBoxMagVar, "The magnetic variation varies with respect to the geographic position; the NS-START Pocket V2 can be adjusted according to your specific location");
@@ -565,7 +564,7 @@ namespace WindowsFormsApplication1
                 comboBoxLoggerGPS.Items.Clear();
                 labelLoggerGPS.Text = "GPS Logger : time in between each point";
                 // Same range as the French list: index k means k+1 seconds.
-                for (int i = 1; i <= CCxxx0_WOREVT1; i++)
+                for (int i = 1; i <= 30; i++)
                 {
                     comboBoxLoggerGPS.Items.Add(i + " sec");
                 }
@@ -599,7 +598,7 @@ namespace WindowsFormsApplication1
                 toolTip1.SetToolTip(labelMAGGPS_Head, "Allow to choose if the heading is based on the magnetic sensor or the GPS");
                 toolTip1.SetToolTip(comboBoxMAGGPS_Head, "Allow to choose if the heading is based on the magnetic sensor or the GPS");
 
-                helpToolStripMenuItem.Size = new System.Drawing.Size(EEPROM_ADD_MAG_GPS_HEADING, CCxxx0_MCSM2);
+                helpToolStripMenuItem.Size = new System.Drawing.Size(160, 22);
                 helpToolStripMenuItem.Text = "Online manual";
                 labelTIMactivateSLD.Text = "SLD displayed on Timer activation";
                 // Saved before the Text assignment just below, as in the French branch.

@@ -80,7 +80,7 @@ namespace WindowsFormsApplication1
                 }
                 // A reply whose CRC is wrong is ignored.
                 if ((frame[length - 2] != (Byte)(CRC16 >> 8)) || (frame[length - 1] != (Byte)CRC16)) continue;
-                if (frame[CCxxx0_FSCTRL1] == READ_MEMORY_ADRESS_FROM)
+                if (frame[11] == READ_MEMORY_ADRESS_FROM)
                 {
                     Array.Copy(frame, 12, NSCOMport_Read_Data, 0, Math.Min(length - 14, NSCOMport_Read_Data.Length));
                     COM_Port_Received_READ_MEMORY_ADRESS_FROM = true;
@@ -93,7 +93,7 @@ namespace WindowsFormsApplication1
         private byte[] Send_Read_Memory_Adress(int mem_adress, int number_data_to_read, int timeout_ms)
         {
             NSCOMport_Read_Data = new byte[number_data_to_read];
-            byte[] send_request = { 0x26, 0, CCxxx0_MDMCFG1, 0, 0, 0xF2, 0, 0x0B, 0x7F, 9, CC2500_NS_DEVICE_ADDRESS, READ_MEMORY_ADRESS_FROM,
+            byte[] send_request = { 0x26, 0, 19, 0, 0, 0xF2, 0, 0x0B, 0x7F, 9, CC2500_NS_DEVICE_ADDRESS, READ_MEMORY_ADRESS_FROM,
                 (Byte)(mem_adress >> 16), (Byte)(mem_adress >> 8), (Byte)mem_adress,
                 (Byte)(number_data_to_read / 0x100), (Byte)(number_data_to_read % 0x100), 0, 0 };
             UInt16 CRC16 = 0xFFFF;
@@ -101,13 +101,13 @@ namespace WindowsFormsApplication1
             {
                 CRC16 = culCalcCRC(send_request[i], CRC16);
             }
-            send_request[CCxxx0_MDMCFG3] = (Byte)(CRC16 >> 8);
+            send_request[17] = (Byte)(CRC16 >> 8);
             send_request[18] = (Byte)CRC16;
 
             for (Rx_Retry = 3; Rx_Retry > 0; Rx_Retry--)
             {
                 COM_Port_Received_READ_MEMORY_ADRESS_FROM = false;
-                COM_Port_Send(send_request, CCxxx0_MDMCFG1);
+                COM_Port_Send(send_request, 19);
                 DateTime waitTill = DateTime.Now.AddMilliseconds(timeout_ms);
                 while (!COM_Port_Received_READ_MEMORY_ADRESS_FROM && (DateTime.Now < waitTill))
                 {
